@@ -1,0 +1,197 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using static ArtSetterUtility;
+using UnityEngine.Networking;
+using System.Linq;
+/// <summary>
+/// Works like CustomArtSetter, but each finished LoadImage calls PopulateNext. A booth with several
+/// art targets therefore starts several further PopulateNext calls, and a booth with none starts no
+/// further call.
+/// </summary>
+public class CustomBoothSetter : MonoBehaviour
+{
+    int index = 0;
+    public bool disableUnusedBooths = true;
+    public bool disableUnusedArt = true;
+    public List<GameObject> interactiveBoothSlots = new List<GameObject>();
+
+
+    public static CustomBoothSetter instance;
+    void Awake()
+    {
+        if(instance == null){
+            instance = this;
+        }else{
+            Destroy(this.gameObject);
+        }
+    }
+    // Start is called before the first frame update
+    void Start()
+    {
+        if (disableUnusedBooths)
+        {
+            foreach (GameObject art in interactiveBoothSlots)
+            {
+                art.SetActive(false);
+            }
+        }
+        if (!CustomEventManager.instance.isInitializing)
+        {
+            if (CustomEventManager.instance.eventData != null)
+                PopulateNext();
+        }
+        else
+        {
+            StartCoroutine(WaitForCustomEventManager());
+        }
+    }
+
+    IEnumerator WaitForCustomEventManager()
+    {
+        while (CustomEventManager.instance.isInitializing)
+        {
+            yield return null;
+        }
+        if (CustomEventManager.instance.eventData != null)
+            PopulateNext();
+    }
+
+    void PopulateNext()
+    {
+        if (index < CustomEventManager.instance.cachedBoothDataObjects.Count)
+        {
+            BoothData boothData = CustomEventManager.instance.cachedBoothDataObjects[index];
+            try
+            {
+                // boothData.key picks the slot. An out-of-range key throws and the empty catch
+                // swallows it.
+                interactiveBoothSlots[boothData.key].gameObject.SetActive(true);   // enable gameobject
+                InteractiveBooth interactiveBooth = interactiveBoothSlots[boothData.key].GetComponentInChildren<InteractiveBooth>();
+                if (interactiveBooth != null)
+                {
+                    interactiveBooth.boothData = boothData;
+                    SetInteractiveInfo(boothData, interactiveBooth);    // populate SDK interactive booth info
+
+                    // The same logo file is loaded separately into every TagLogoArt under the
+                    // booth.
+                    TagLogoArt[] arts = interactiveBooth.GetComponentsInChildren<TagLogoArt>();
+                    foreach(TagLogoArt art in arts){
+                        StartCoroutine(LoadImage(
+                            Application.persistentDataPath + "/" + boothData.logoImagePath, art.gameObject)
+                            );
+                    }
+
+                    if (interactiveBooth.featureArt != null)
+                    {
+                        StartCoroutine(LoadImage(
+                            Application.persistentDataPath + "/" + boothData.featureImagePath, interactiveBooth.featureArt)
+                            );
+                    }
+
+                }
+
+            }
+            catch
+            {
+            }
+            
+            index++;
+        }
+        else
+        {
+            Debug.Log("FINISHED POPULATING: " + index.ToString());
+        }
+    }
+
+    
+    IEnumerator LoadImage(string path, GameObject art)
+    {
+        // The art stays hidden until its texture loads. With disableUnusedArt off it stays visible
+        // even if loading fails.
+        if(disableUnusedArt)
+            art.SetActive(false);
+
+        path = "file://" + path;
+        UnityWebRequest www = UnityWebRequestTexture.GetTexture(path);
+        yield return www.SendWebRequest();
+
+        if (www.isNetworkError || www.isHttpError)
+        {
+            Debug.Log("CustomBoothSetter 121: Cannot get texture");
+        }
+        else
+        {
+            Texture t = ((DownloadHandlerTexture)www.downloadHandler).texture;
+            Texture2D tex = TextureImport((Texture2D)t);
+
+            art.SetActive(true);    // enable image only if we can fetch the image
+            SetCustomImage(tex, art);
+        }
+
+        PopulateNext();
+    }
+
+    void SetCustomImage(Texture2D tex, GameObject art)
+    {
+        MeshRenderer meshRenderer = art.GetComponent<MeshRenderer>();
+        float s_width = Mathf.Abs(meshRenderer.transform.localScale.x);
+        // change the image
+        meshRenderer.material.mainTexture = tex;
+
+        // The width is kept and the height derived, with z fixed at -1. Example: s_width 2 with a
+        // 1000x500 image gives (-2, 1, -1); 500x1000 gives (-1, 2, -1); a square stays (-2, 2,
+        // -1).
+        Vector3 newScale = new Vector3(-s_width, s_width, -1);
+        float ratio = (float)tex.width / (float)tex.height;
+        if (ratio > 1)
+            newScale = new Vector3(-s_width, s_width / ratio, -1);
+        else if (ratio < 1)
+            newScale = new Vector3(-s_width * ratio, s_width, -1);
+        art.transform.localScale = newScale;
+
+
+    }
+
+    void SetInteractiveInfo(BoothData boothData, InteractiveBooth interactiveBooth){
+        interactiveBooth.titleText = boothData.title;
+        interactiveBooth.descriptionText = boothData.topDescription;
+        interactiveBooth.flexText = "Click to join booth room.";
+    }
+
+    Texture2D TextureImport(Texture2D tex)
+    {
+        if (tex.width > 2048 || tex.height > 2048)
+        {
+            float ratio = (float)tex.width / (float)tex.height;
+
+            if (ratio > 1)
+                tex = Resize(tex, 2048, (int)(2048 / ratio));
+            else
+            if (ratio < 1)
+                tex = Resize(tex, (int)(2048 * ratio), 2048);
+            else
+                tex = Resize(tex, 2048, 2048);
+
+        }
+
+        return tex;
+    }
+
+    Texture2D Resize(Texture2D source, int newWidth, int newHeight)
+    {
+        source.filterMode = FilterMode.Point;
+        RenderTexture rt = RenderTexture.GetTemporary(newWidth, newHeight);
+        rt.filterMode = FilterMode.Point;
+        RenderTexture.active = rt;
+        Graphics.Blit(source, rt);
+        Texture2D nTex = new Texture2D(newWidth, newHeight);
+        nTex.ReadPixels(new Rect(0, 0, newWidth, newHeight), 0, 0);
+        nTex.Apply();
+        RenderTexture.active = null;
+        RenderTexture.ReleaseTemporary(rt);
+        return nTex;
+
+    }
+
+}
