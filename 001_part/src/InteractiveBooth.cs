@@ -21,7 +21,7 @@ public class InteractiveBooth : InteractiveInfoAdvance
             boothCode = CustomEventManager.instance.GetBoothCode(boothData);
             CustomEventManager.instance.currentBoothCode = boothCode;
         }
-        IBoothSystem boothSystem = SDKObjectsManager.instance.boothsystem;
+        IBoothSystem boothSystem = SDKObjectsManager.instance.boothsystem as IBoothSystem;
         boothSystem.AskToJoinBoothRoom(boothCode);
     }
 }

@@ -21,7 +21,7 @@ public class InteractiveExhibitInfo : InteractiveInfoAdvance
 
             if (mediaType == CustomImageObject.MediaType.image)
             {
-                IMenuManagerDesktop menuManagerDesktop = SDKObjectsManager.instance.menuManagerDesktop;
+                IMenuManagerDesktop menuManagerDesktop = SDKObjectsManager.instance.menuManagerDesktop as IMenuManagerDesktop;
                 // Called before OpenURL so the menu ignores the first rotation after focus comes
                 // back.
                 menuManagerDesktop.MenuWasJustToggledOffIgnoreFirstRotationBecauseMacBug(true);
@@ -33,7 +33,7 @@ public class InteractiveExhibitInfo : InteractiveInfoAdvance
             {
                 Debug.Log("Play video: " + url);
 
-                IVideoStreamingManager videoStreamingManager = SDKObjectsManager.instance.videoStreamingManager;
+                IVideoStreamingManager videoStreamingManager = SDKObjectsManager.instance.videoStreamingManager as IVideoStreamingManager;
                 videoStreamingManager.PlayVideo(url, this.gameObject.transform, false);
                 CoreRoomAnalytics.instance.CallCustomSlotPressed(slotNumber, url);
                 Debug.Log("Custom video pressed: " + slotNumber);
@@ -43,7 +43,7 @@ public class InteractiveExhibitInfo : InteractiveInfoAdvance
 			    Debug.Log("Weblink url: " + url);
 
 				// Web links are loaded in-world and are not counted as slot presses.
-				ISwarmManager swarmManager = SDKObjectsManager.instance.swarmManager;
+				ISwarmManager swarmManager = SDKObjectsManager.instance.swarmManager as ISwarmManager;
 				swarmManager.LoadURL(url);	
 			}
 			

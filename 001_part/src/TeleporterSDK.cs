@@ -1,5 +1,4 @@
 using UnityEngine;
-using MyBox;
 
 /// <summary>
 /// Moves the player rig to teleportLocation, either on click through ActivateInPlayMode or on

@@ -21,6 +21,7 @@ public static class RendererManagerSDK
     private static AddRequest addPackageRequest;
     private static ListRequest listOfPackagesRequest;
 
+    [MenuItem("SDK/Detect Render Pipeline")]
     public static void DetectRenderPipeline()
     {
         // A null asset means the built-in renderer is active; declining both dialogs leaves
