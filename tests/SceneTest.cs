@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using UnityEditor;
+using UnityEngine;
+
+/// <summary>Each test starts on an empty scene and editor, and sees what the scripts logged.</summary>
+public abstract class SceneTest : IDisposable
+{
+    protected readonly List<string> logs = new List<string>();
+
+    protected SceneTest()
+    {
+        EngineHost.Reset();
+        EditorHost.Reset();
+        Application.logMessageReceived += OnLog;
+    }
+
+    void OnLog(string condition, string stackTrace, LogType type) => logs.Add(type + ": " + condition);
+
+    public virtual void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        EngineHost.Reset();
+        EditorHost.Reset();
+    }
+}
