@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using UnityEditor;
 using UnityEngine;
 
-/// <summary>Each test starts on an empty scene and editor, and sees what the scripts logged.</summary>
+/// <summary>Each test leaves an empty scene and editor behind, and sees what the scripts logged.</summary>
 public abstract class SceneTest : IDisposable
 {
     protected readonly List<string> logs = new List<string>();
 
     protected SceneTest()
     {
-        EngineHost.Reset();
-        EditorHost.Reset();
         Application.logMessageReceived += OnLog;
     }
 
