@@ -120,5 +120,20 @@ class Program
         Console.WriteLine("Web service received:");
         foreach (var (path, fields) in service.Received)
             Console.WriteLine("  " + path + " " + string.Join(" ", fields.Where(f => f.Key != "password" && f.Key != "sessionToken").Select(f => f.Key + "=" + f.Value)));
+
+        // The editor: each SDK window from its menu item, signed in, then its list and share screens.
+        foreach (var (menuItem, myItems) in new[] { ("SDK/World SDK", "My Worlds"), ("SDK/Plugin SDK", "My Plugins") })
+        {
+            EditorApplication.ExecuteMenuItem(menuItem);
+            EditorWindow window = EditorHost.OpenWindows.Last();
+            EditorHost.Type("Username", "ada");
+            EditorHost.Type("Password", "lovelace");
+            foreach (string click in new[] { "Login", myItems, "Share", "Generate" })
+            {
+                Console.WriteLine("\n== " + window.titleContent.text + " window (then click " + click + ") ==\n" + EditorHost.Draw(window));
+                EditorHost.Click(window, click);
+            }
+            Console.WriteLine("\n== " + window.titleContent.text + " window ==\n" + EditorHost.Draw(window));
+        }
     }
 }
