@@ -118,8 +118,8 @@ class Program
         Console.WriteLine("In-world browser loaded: " + string.Join(", ", ((SwarmManager)managers.swarmManager).loadedUrls));
         Console.WriteLine("Booth system asked to join: " + string.Join(", ", ((BoothSystem)managers.boothsystem).joinRequests) + " (current booth " + eventManager.currentBoothCode + ")");
         Console.WriteLine("Web service received:");
-        foreach (var (path, fields) in service.Received)
-            Console.WriteLine("  " + path + " " + string.Join(" ", fields.Where(f => f.Key != "password" && f.Key != "sessionToken").Select(f => f.Key + "=" + f.Value)));
+        foreach (var received in service.Received)
+            Console.WriteLine("  " + received.path + " " + string.Join(" ", received.fields.Where(f => f.Key != "password" && f.Key != "sessionToken").Select(f => f.Key + "=" + f.Value)));
 
         // The editor: each SDK window from its menu item, signed in, then its list and share screens.
         foreach (var (menuItem, myItems) in new[] { ("SDK/World SDK", "My Worlds"), ("SDK/Plugin SDK", "My Plugins") })

@@ -18,6 +18,7 @@ public abstract class SceneTest : IDisposable
     public virtual void Dispose()
     {
         Application.logMessageReceived -= OnLog;
+        Environment.SetEnvironmentVariable("UNITY_WEB_BASE_URL", null);
         EngineHost.Reset();
         EditorHost.Reset();
     }

@@ -1,7 +1,7 @@
 // Stand-in for the platform's web service and file storage. Not the service: an HTTP server on
 // 127.0.0.1 with its state in memory, seeded from seed.json (users, worlds, plugins). It answers
 // the endpoints the project calls in the JSON they read ("error" is "False" on success), records
-// every form it receives, and on any other path stores a PUT body and serves it on GET, as
+// every POST it receives, and on any other path stores a PUT body and serves it on GET, as
 // pre-signed storage URLs do.
 using System;
 using System.Collections.Generic;
@@ -20,7 +20,7 @@ public sealed class PlatformService : IDisposable
     readonly JsonArray users, worlds, plugins;
     readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
     readonly Dictionary<string, byte[]> storage = new Dictionary<string, byte[]>();
-    readonly List<(string path, Dictionary<string, string> fields)> received = new List<(string, Dictionary<string, string>)>();
+    readonly List<Request> received = new List<Request>();
     readonly System.Random random = new System.Random();
 
     public string BaseUrl { get; }
@@ -41,8 +41,11 @@ public sealed class PlatformService : IDisposable
         Task.Run(Serve);
     }
 
-    /// <summary>The forms received so far, oldest first, with the path they were posted to.</summary>
-    public List<(string path, Dictionary<string, string> fields)> Received { get { lock (received) return received.ToList(); } }
+    /// <summary>A POST received: its path, content type, body, and form fields where it is a form.</summary>
+    public record Request(string path, string contentType, string body, Dictionary<string, string> fields);
+
+    /// <summary>The POSTs received so far, oldest first.</summary>
+    public List<Request> Received { get { lock (received) return received.ToList(); } }
     public JsonArray WorldsOf(string userID) { lock (received) return Cards(worlds, userID); }
     public JsonArray PluginsOf(string userID) { lock (received) return Cards(plugins, userID); }
     public byte[] Stored(string path) { lock (received) return storage.TryGetValue(path, out byte[] body) ? body : null; }
@@ -73,9 +76,10 @@ public sealed class PlatformService : IDisposable
                 else Reply(context, 404, "Not Found");
                 return;
             }
-            var query = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body));
+            string text = Encoding.UTF8.GetString(body), contentType = context.Request.ContentType;
+            var query = HttpUtility.ParseQueryString(contentType == "application/x-www-form-urlencoded" ? text : "");
             var fields = query.AllKeys.Where(k => k != null).ToDictionary(k => k, k => query[k]);
-            received.Add((path, fields));
+            received.Add(new Request(path, contentType, text, fields));
             Reply(context, 200, Answer(path, fields).ToJsonString());
         }
     }
