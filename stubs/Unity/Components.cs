@@ -33,16 +33,13 @@ namespace UnityEngine
     {
         public Collision(GameObject other) { gameObject = other; }
         public GameObject gameObject { get; }
-        public Transform transform => gameObject.transform;
     }
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public Material[] sharedMaterials = { new Material(Shader.Find("Standard")) };
         private bool instanced;
 
-        public Material sharedMaterial { get => sharedMaterials[0]; set => sharedMaterials[0] = value; }
         /// <summary>This renderer's own copies of its materials, made on first use as in Unity.</summary>
         public Material[] materials
         {

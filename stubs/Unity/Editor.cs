@@ -171,10 +171,8 @@ namespace UnityEditor
             if (title != null) window.titleContent = new GUIContent(title);
             return window;
         }
-        public static T GetWindow<T>(bool utility = false, string title = null) where T : EditorWindow => (T)GetWindow(typeof(T), utility, title);
 
         public void Show() { if (!open.Contains(this)) open.Add(this); }
-        public void Repaint() { }
         public void Close()
         {
             open.Remove(this);
