@@ -192,6 +192,15 @@ public class RendererSetupTests : SceneTest
         Assert.NotNull(asset.rendererData);
         Assert.Same(asset, GraphicsSettings.defaultRenderPipeline);
         Assert.Null(EditorApplication.update);
+
+        // A second run reuses the asset already in the asset database.
+        GraphicsSettings.defaultRenderPipeline = null;
+        EditorHost.AnswerDialog(true);
+        EditorApplication.ExecuteMenuItem("SDK/Detect Render Pipeline");
+        EditorHost.Tick();
+
+        Assert.Same(asset, GraphicsSettings.defaultRenderPipeline);
+        Assert.Same(asset, EditorHost.Assets["Assets/UniversalRenderPipelineAssetAgora.asset"]);
     }
 
     [Fact]

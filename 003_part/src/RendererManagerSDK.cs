@@ -167,13 +167,14 @@ public static class RendererManagerSDK
         {
             Debug.Log("creating URP pipeline asset");
             pipeAsset = ScriptableObject.CreateInstance("UniversalRenderPipelineAsset");
-            // Switches reflection to the concrete pipeline type so GetMethod can find
-            // LoadBuiltinRendererData on it.
-            assetType2 = pipeAsset.GetType();
             AssetDatabase.CreateAsset(pipeAsset, paTha);
             AssetDatabase.SaveAssets();
             AssetDatabase.Refresh();
         }
+
+        // Switches reflection to the concrete pipeline type of the new or existing asset so
+        // GetMethod can find LoadBuiltinRendererData on it.
+        assetType2 = pipeAsset.GetType();
         
         // Create UniversalRenderer after creating the URP Asset
         
