@@ -78,20 +78,25 @@ public class MapMarkerTests : SceneTest
     }
 
     [Fact]
-    public void RefreshView_AppliesVisibilityAndOffsetAgain_AndRemakesTheOverlay_ClearDestroysAll()
+    public void RefreshView_AppliesVisibilityOffsetAndRotationToTheBasePlacement_AndRemakesTheOverlay_ClearDestroysAll()
     {
+        creator.rotateMarker = new Vector3(0, 90, 0);
         EditorHost.Click(inspector, "Create UI Markers");
         creator.tiers[1].isVisible = false;
 
         EditorHost.Click(inspector, "Refresh View");
-        Assert.Equal(5f, creator.tiers[0].markers[0].transform.position.y);
+        Transform marker = creator.tiers[0].markers[0].transform;
+        Assert.Equal(4.5f, marker.position.y);
+        Assert.True(marker.rotation == Quaternion.Euler(0, 120, 0));
         Assert.False(creator.tiers[1].markers[0].activeSelf);
         Assert.Equal(new[] { "0", "1" }, overlay.GetComponentsInChildren<Text>().Select(t => t.text));
 
+        creator.tiers[0].offset = new Vector3(0, 1, 0);
         creator.refreshView = true;
         EngineHost.Step();
         Assert.False(creator.refreshView);
-        Assert.Equal(5.5f, creator.tiers[0].markers[0].transform.position.y);
+        Assert.Equal(5f, marker.position.y);
+        Assert.True(marker.rotation == Quaternion.Euler(0, 120, 0));
         Assert.Equal(2, overlay.transform.childCount);
 
         EditorHost.Click(inspector, "Clear UI Markers");
@@ -143,17 +148,23 @@ public class SandboxItemSetupTests : SceneTest
     }
 
     [Fact]
-    public void SetUpWithoutAList_SetsUpItsOwnObjectAndRemovesItself()
+    public void SetUpWithoutAListOrWithAnEmptyOne_SetsUpItsOwnObjectAndRemovesItself()
     {
         var lamp = new GameObject("Lamp");
         var utility = lamp.AddComponent<SandboxItemCreatorUtility>();
         utility.colliderType = SandboxItemCreatorUtility.ColliderType.mesh;
+        var desk = new GameObject("Desk");
+        var inspectorAdded = desk.AddComponent<SandboxItemCreatorUtility>();
+        inspectorAdded.sandboxItemsToSetUp = new List<GameObject>();
 
         EditorHost.Click(Editor.CreateEditor(utility), "Set Up SandboxItem");
+        EditorHost.Click(Editor.CreateEditor(inspectorAdded), "Set Up SandboxItem");
 
         Assert.Equal("Lamp", lamp.GetComponent<SandboxItemSDK>().prefabName);
         Assert.NotNull(lamp.GetComponent<MeshCollider>());
         Assert.False(utility);
+        Assert.Equal("Desk", desk.GetComponent<SandboxItemSDK>().prefabName);
+        Assert.False(inspectorAdded);
     }
 
     [Fact]

@@ -119,7 +119,8 @@ public class ArtSlotTests : EventWorldTest
     }
 
     [Theory]
-    [InlineData(CustomArtSetter.ScaleMode.Constrain, 400, 100, "(-4, 1, 1)", false)]
+    [InlineData(CustomArtSetter.ScaleMode.Constrain, 400, 100, "(-2, 0.5, 1)", false)]
+    [InlineData(CustomArtSetter.ScaleMode.Constrain, 100, 400, "(-0.25, 1, 1)", false, 0.5)]
     [InlineData(CustomArtSetter.ScaleMode.Constrain, 100, 400, "(-0.25, 1, 1)", false)]
     [InlineData(CustomArtSetter.ScaleMode.Constrain, 100, 100, "(-1, 1, 1)", false)]
     [InlineData(CustomArtSetter.ScaleMode.LimitedExpansion, 356, 100, "(1.78, 0.5, 1)", true)]
@@ -128,8 +129,9 @@ public class ArtSlotTests : EventWorldTest
     [InlineData(CustomArtSetter.ScaleMode.LimitedExpansion, 80, 100, "(1, 1.25, 1)", true)]
     [InlineData(CustomArtSetter.ScaleMode.LimitedExpansion, 100, 100, "(1, 1, 1)", true)]
     [InlineData(CustomArtSetter.ScaleMode.Fill, 400, 100, "(-2, 1, 1)", false)]
-    public void ScaleModes_FitTheImageToTheSlot(CustomArtSetter.ScaleMode mode, int width, int height, string expected, bool onSlotRoot)
+    public void ScaleModes_FitTheImageToTheSlot(CustomArtSetter.ScaleMode mode, int width, int height, string expected, bool onSlotRoot, double slotWidth = 2)
     {
+        Canvas(0).localScale = new Vector3((float)slotWidth, 1, 1);
         artSetter.scaleMode = mode;
         Load(Art(0, Image("art.png", width, height)));
 
@@ -158,13 +160,12 @@ public class ArtSlotTests : EventWorldTest
     }
 
     [Fact]
-    public void KeyOutsideTheSlots_StopsTheSequenceThere()
+    public void KeyOutsideTheSlots_IsSkippedAndTheNextImageStillLoads()
     {
-        eventManager.Initialize(new EventData { customImageObjects = new List<CustomImageObject> { Art(7, Image("a.png", 10, 10)), Art(0, Image("b.png", 10, 10)) }, customBooths = new List<BoothData>() });
-        for (int i = 0; i < 10; i++) EngineHost.Step();
+        Load(Art(7, Image("a.png", 10, 10)), Art(0, Image("b.png", 10, 10)));
 
-        Assert.False(artSetter.artSlots[0].activeSelf);
-        Assert.Null(Shown(Canvas(0)));
+        Assert.True(artSetter.artSlots[0].activeSelf);
+        Assert.Equal(10, Shown(Canvas(0)).width);
     }
 
     [Fact]
@@ -217,7 +218,7 @@ public class ArtSlotTests : EventWorldTest
 public class BoothAndClickTests : EventWorldTest
 {
     [Fact]
-    public void BoothSlot_ShowsItsLogoOnEveryTagAndItsFeatureImage()
+    public void BoothSlot_ShowsItsLogoOnEveryTagAndItsFeatureImage_AfterBoothsWithoutArtOrSlot()
     {
         var boothSetter = new GameObject("CustomBoothSetter").AddComponent<CustomBoothSetter>();
         var slot = new GameObject("Booth");
@@ -231,9 +232,10 @@ public class BoothAndClickTests : EventWorldTest
             if (name == "Feature") booth.featureArt = art; else art.AddComponent<TagLogoArt>();
         }
         boothSetter.interactiveBoothSlots.Add(slot);
+        boothSetter.interactiveBoothSlots.Add(new GameObject("Bare booth"));
         var boothData = new BoothData { key = 0, title = "Robotics", topDescription = "Drones", logoImagePath = Image("logo.png", 64, 64), featureImagePath = Image("feature.png", 200, 100) };
 
-        Load(new CustomImageObject[0], new[] { boothData });
+        Load(new CustomImageObject[0], new[] { new BoothData { key = 9, title = "No slot" }, new BoothData { key = 1, title = "No art" }, boothData });
         EngineHost.StepUntil(() => Shown(booth.featureArt.transform) != null, deltaTime: 0);
 
         Assert.Same(boothData, booth.boothData);

@@ -68,7 +68,7 @@ public class SdkWindowTests : SceneTest
     }
 
     [Fact]
-    public void StaleSession_ShowsTheErrorAndTheEmptyListMessage()
+    public void StaleSessionOrNoService_ShowsTheErrorAndTheEmptyListMessage()
     {
         var window = Open<WorldSDKEditorWindow>("SDK/World SDK");
         SignIn(window, "ada", "lovelace");
@@ -80,6 +80,13 @@ public class SdkWindowTests : SceneTest
         string screen = EditorHost.Draw(window);
         Assert.Contains("Status: Error - Invalid session, please log in again.", screen);
         Assert.Contains("No worlds published or error retrieving worlds.", screen);
+
+        restarted.Dispose();
+        EditorHost.Click(window, "Back");
+        EditorHost.Click(window, "My Worlds");
+        screen = EditorHost.Draw(window);
+        Assert.Contains("Status: Error - ", screen);
+        Assert.Contains("No worlds published or error retrieving worlds.", screen);
     }
 
     [Fact]
@@ -90,6 +97,7 @@ public class SdkWindowTests : SceneTest
         Assert.Contains("HRB4T7QX [Generate]\nUn-Clonable:\nHRB9WZ2M [Generate]", EditorHost.Draw(window));
 
         EditorHost.Click(window, "Generate");
+        Assert.Single(EditorHost.LastPass.Split("World Key:").Skip(1));
         EditorHost.Click(window, "Generate", 1);
 
         var card = service.WorldsOf("1001")[0];
@@ -152,6 +160,7 @@ public class SdkWindowTests : SceneTest
 
         EditorHost.Click(window, "Share");
         EditorHost.Click(window, "Generate");
+        Assert.Single(EditorHost.LastPass.Split("Plugin Key:").Skip(1));
         Assert.Contains(service.PluginsOf("1001")[0]["shareCode"] + " [Generate]", EditorHost.Draw(window));
         EditorHost.Click(window, "Back");
         EditorHost.Click(window, "Edit", 1);
@@ -162,6 +171,26 @@ public class SdkWindowTests : SceneTest
 
         Assert.DoesNotContain("Quiz Board", EditorHost.Draw(window));
         Assert.Equal("confetti_cannon_r4t2", (string)Assert.Single(service.PluginsOf("1001"))["pluginKey"]);
+    }
+
+    [Fact]
+    public void RejectedDelete_ShowsTheConfirmationAgain()
+    {
+        var worlds = MyWorlds("ada", "lovelace");
+        var plugins = Open<PluginSDKEditorWindow>("SDK/Plugin SDK");
+        SignIn(plugins, "ada", "lovelace");
+        EditorHost.Click(plugins, "My Plugins");
+        EditorHost.Click(worlds, "Delete");
+        EditorHost.Click(plugins, "Delete");
+        using var restarted = new PlatformService();
+        Environment.SetEnvironmentVariable("UNITY_WEB_BASE_URL", restarted.BaseUrl);
+
+        EditorHost.Click(worlds, "Delete");
+        EditorHost.Click(plugins, "Delete");
+
+        Assert.Contains("[Cancel] [Delete]", EditorHost.Draw(worlds));
+        Assert.Contains("[Cancel] [Delete]", EditorHost.Draw(plugins));
+        Assert.Equal(2, service.WorldsOf("1001").Count);
     }
 
     public override void Dispose()

@@ -57,7 +57,7 @@ public class TransferTests : SceneTest
     }
 
     [Fact]
-    public void GetFeatureImage_CallsBackWithTheKeyAndPath_OnFailureToo()
+    public void GetFeatureImage_CallsBackWithTheKeyAndPath_OrTheKeyAndNoPath()
     {
         Store("/worlds/expo/feature.png", bytes);
         var calls = new List<(string, string)>();
@@ -67,7 +67,7 @@ public class TransferTests : SceneTest
 
         Assert.Equal(bytes, File.ReadAllBytes(Local("feature.png")));
         Assert.False(File.Exists(Local("lab.png")));
-        Assert.Equal(new[] { ("expo", Local("feature.png")), ("lab", Local("lab.png")) }, calls);
+        Assert.Equal(new[] { ("expo", Local("feature.png")), ("lab", (string)null) }, calls);
     }
 
     [Fact]
@@ -102,7 +102,7 @@ public class TransferTests : SceneTest
     }
 
     [Fact]
-    public void UploadErrors_AreReported_AndAMissingLocalFileIsLogged()
+    public void UploadErrors_AreReported_AndAMissingLocalFileIsNotSent()
     {
         var calls = new List<(bool, string)>();
 
@@ -110,7 +110,9 @@ public class TransferTests : SceneTest
         Run(manager.UploadFileByBytesGeneric(new byte[] { 9 }, "http://127.0.0.1:1/closed", (ok, message) => calls.Add((ok, message))));
 
         Assert.Contains(logs, l => l.StartsWith("Error: File not found when uploading"));
-        Assert.True(calls[0].Item1);
+        Assert.False(calls[0].Item1);
+        Assert.StartsWith("Error uploading file: " + Local("missing.dll"), calls[0].Item2);
+        Assert.Null(service.Stored("/plugins/missing.dll"));
         Assert.False(calls[1].Item1);
         Assert.StartsWith("Error uploading file: ", calls[1].Item2);
     }

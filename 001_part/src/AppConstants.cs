@@ -83,7 +83,7 @@ public class AppConstants
     /// Part1 is followed by the plugin name, then Part2.
     /// </summary>
     public const string pluginPermissionGrantWarningPart1 = "The host has added a plugin with custom code: ";
-    public const string pluginPermissionGrantWarningPart2 = "/n Do you trust the host and want to continue, or leave the experience?";
+    public const string pluginPermissionGrantWarningPart2 = "\n Do you trust the host and want to continue, or leave the experience?";
     public const string pluginPermissionGrantAcceptButtonText = "Continue";
     public const string pluginPermissionGrantDenyButtonText = "Leave";
 

@@ -71,7 +71,7 @@ public class CoreRoomAnalytics : MonoBehaviour
         form.AddField("timeSpent", totalTimeInEvent.ToString());
         form.AddField("anonymID", UserCredentials.instance.analyticsID);
 
-        UnityWebRequest www = UnityWebRequest.Post(DatabaseConstants.updateEventTime, form);
+        using UnityWebRequest www = UnityWebRequest.Post(DatabaseConstants.updateEventTime, form);
 
         www.downloadHandler = new DownloadHandlerBuffer();
         yield return www.SendWebRequest();
@@ -111,7 +111,7 @@ public class CoreRoomAnalytics : MonoBehaviour
         form.AddField("slotno", slotNum);
         form.AddField("url", url);
 
-        UnityWebRequest www = UnityWebRequest.Post(DatabaseConstants.setCustomSlotEvent, form);
+        using UnityWebRequest www = UnityWebRequest.Post(DatabaseConstants.setCustomSlotEvent, form);
 
         www.downloadHandler = new DownloadHandlerBuffer();
         yield return www.SendWebRequest();

@@ -93,9 +93,9 @@ public class CustomArtSetter : MonoBehaviour
         if (index < CustomEventManager.instance.cachedCustomImageObjects.Count)
         {
             CustomImageObject customImage = CustomEventManager.instance.cachedCustomImageObjects[index];
-            // A key outside artSlots throws and the empty catch swallows it. index still advances,
-            // but no LoadImage starts, so PopulateNext is not called again and later images stay
-            // unpopulated.
+            // A key outside artSlots throws and the empty catch swallows it. No LoadImage starts
+            // then, so the next image is populated below.
+            bool loading = false;
             try
             {
                 artSlots[customImage.key].gameObject.SetActive(true);   // enable gameobject
@@ -120,12 +120,15 @@ public class CustomArtSetter : MonoBehaviour
                 StartCoroutine(LoadImage(
                 Application.persistentDataPath + "/" + customImage.imagePath, (artSlots[customImage.key].gameObject)
                 ));
+                loading = true;
 
             }
             catch
             {
             }
             index++;
+            if (!loading)
+                PopulateNext();
         }
         else
         {
@@ -137,7 +140,7 @@ public class CustomArtSetter : MonoBehaviour
     {
         Debug.Log("CustomArtSetter.LoadImage: path is "+path);
         path = "file://" + path;
-        UnityWebRequest www = UnityWebRequestTexture.GetTexture(path);
+        using UnityWebRequest www = UnityWebRequestTexture.GetTexture(path);
         yield return www.SendWebRequest();
 
         if (www.isNetworkError || www.isHttpError)
@@ -199,7 +202,8 @@ public class CustomArtSetter : MonoBehaviour
                 }
                 else if (s_width > s_height)
                 {
-                    meshRenderer.transform.localScale = new Vector3(-s_height * ratio, s_height, meshRenderer.transform.localScale.z);
+                    // An image wider than the slot is held to the slot's width instead.
+                    meshRenderer.transform.localScale = new Vector3(-Mathf.Min(s_height * ratio, s_width), Mathf.Min(s_height, s_width / ratio), meshRenderer.transform.localScale.z);
                 }
                 else
                 {
@@ -219,7 +223,8 @@ public class CustomArtSetter : MonoBehaviour
                 }
                 else
                 {
-                    meshRenderer.transform.localScale = new Vector3(-s_width, s_width / ratio, meshRenderer.transform.localScale.z);
+                    // An image taller than the slot is held to the slot's height instead.
+                    meshRenderer.transform.localScale = new Vector3(-Mathf.Min(s_width, s_height * ratio), Mathf.Min(s_width / ratio, s_height), meshRenderer.transform.localScale.z);
                 }
             }
 
@@ -385,8 +390,8 @@ public class CustomArtSetter : MonoBehaviour
 
     Texture2D Resize(Texture2D source, int newWidth, int newHeight)
     {
-        // Point filtering samples the nearest texel with no smoothing. This also leaves the source
-        // texture's filterMode changed.
+        // Point filtering samples the nearest texel with no smoothing. The source is destroyed once
+        // it has been copied.
         source.filterMode = FilterMode.Point;
         RenderTexture rt = RenderTexture.GetTemporary(newWidth, newHeight);
         rt.filterMode = FilterMode.Point;
@@ -399,6 +404,7 @@ public class CustomArtSetter : MonoBehaviour
         nTex.Apply();
         RenderTexture.active = null;
         RenderTexture.ReleaseTemporary(rt);
+        Destroy(source);
         return nTex;
 
     }

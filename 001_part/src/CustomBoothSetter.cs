@@ -6,8 +6,8 @@ using UnityEngine.Networking;
 using System.Linq;
 /// <summary>
 /// Works like CustomArtSetter, but each finished LoadImage calls PopulateNext. A booth with several
-/// art targets therefore starts several further PopulateNext calls, and a booth with none starts no
-/// further call.
+/// art targets therefore starts several further PopulateNext calls, and a booth with none, or one
+/// that fails to set up, goes on to the next booth at once.
 /// </summary>
 public class CustomBoothSetter : MonoBehaviour
 {
@@ -62,10 +62,11 @@ public class CustomBoothSetter : MonoBehaviour
         if (index < CustomEventManager.instance.cachedBoothDataObjects.Count)
         {
             BoothData boothData = CustomEventManager.instance.cachedBoothDataObjects[index];
+            bool loading = false;
             try
             {
                 // boothData.key picks the slot. An out-of-range key throws and the empty catch
-                // swallows it.
+                // swallows it; the next booth is then populated below.
                 interactiveBoothSlots[boothData.key].gameObject.SetActive(true);   // enable gameobject
                 InteractiveBooth interactiveBooth = interactiveBoothSlots[boothData.key].GetComponentInChildren<InteractiveBooth>();
                 if (interactiveBooth != null)
@@ -80,6 +81,7 @@ public class CustomBoothSetter : MonoBehaviour
                         StartCoroutine(LoadImage(
                             Application.persistentDataPath + "/" + boothData.logoImagePath, art.gameObject)
                             );
+                        loading = true;
                     }
 
                     if (interactiveBooth.featureArt != null)
@@ -87,6 +89,7 @@ public class CustomBoothSetter : MonoBehaviour
                         StartCoroutine(LoadImage(
                             Application.persistentDataPath + "/" + boothData.featureImagePath, interactiveBooth.featureArt)
                             );
+                        loading = true;
                     }
 
                 }
@@ -97,6 +100,8 @@ public class CustomBoothSetter : MonoBehaviour
             }
             
             index++;
+            if (!loading)
+                PopulateNext();
         }
         else
         {
@@ -113,7 +118,7 @@ public class CustomBoothSetter : MonoBehaviour
             art.SetActive(false);
 
         path = "file://" + path;
-        UnityWebRequest www = UnityWebRequestTexture.GetTexture(path);
+        using UnityWebRequest www = UnityWebRequestTexture.GetTexture(path);
         yield return www.SendWebRequest();
 
         if (www.isNetworkError || www.isHttpError)
@@ -190,6 +195,7 @@ public class CustomBoothSetter : MonoBehaviour
         nTex.Apply();
         RenderTexture.active = null;
         RenderTexture.ReleaseTemporary(rt);
+        Destroy(source);
         return nTex;
 
     }

@@ -107,9 +107,9 @@ public class CustomEventManager : MonoBehaviour
 
     public string GetBoothCode(BoothData boothData){
         string boothCode = null;
-        // boothCodes stays null until Initialize runs with data. ClearCaches empties it but does
-        // not null it.
-        if(boothCodes.TryGetValue(boothData, out boothCode)){
+        // boothCodes stays null until Initialize runs with data, and then no code is found.
+        // ClearCaches empties it but does not null it.
+        if(boothCodes != null && boothCodes.TryGetValue(boothData, out boothCode)){
             return boothCode;
         }else{
             return null;

@@ -9,7 +9,7 @@ public class ImageUtilities : MonoBehaviour
     /// </summary>
     public static Texture2D duplicateTextureForThumbnail(Texture2D source, Resolution resolution)
     {
-        RenderTexture blitTemporaryRenderTexture = RenderTexture.GetTemporary(resolution.width, resolution.height, 0, RenderTextureFormat.Default, RenderTextureReadWrite.Linear);
+        RenderTexture blitTemporaryRenderTexture = RenderTexture.GetTemporary(resolution.width, resolution.height, 0, RenderTextureFormat.Default, RenderTextureReadWrite.Default);
         Graphics.Blit(source, blitTemporaryRenderTexture);
         // The active target is saved so it can be restored after ReadPixels, which reads from
         // whatever target is active.

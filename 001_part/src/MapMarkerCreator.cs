@@ -18,6 +18,12 @@ public class MapMarkerCreator : MonoBehaviour
         public GameObject markerPrefab = null;
         [HideInInspector]
         public List<GameObject> markers = null;
+        // Each marker's placement before the tier's offset and rotateMarker, so a refresh starts
+        // from it again.
+        [HideInInspector]
+        public List<Vector3> basePositions = null;
+        [HideInInspector]
+        public List<Quaternion> baseRotations = null;
         public bool isVisible = true;
         public Vector2 scaleMultiplier = new Vector2(1f, 1f);
         public Vector3 offset = new Vector3(0f, 0f, 0f);
@@ -46,6 +52,8 @@ public class MapMarkerCreator : MonoBehaviour
         for (int i = 0; i < tiers.Count; i++)
         {
             tiers[i].markers = new List<GameObject>();
+            tiers[i].basePositions = new List<Vector3>();
+            tiers[i].baseRotations = new List<Quaternion>();
             InteractiveObjectSDK[] iObjects = tiers[i].node.GetComponentsInChildren<InteractiveObjectSDK>();
             foreach (InteractiveObjectSDK v in iObjects)
             {
@@ -99,6 +107,8 @@ public class MapMarkerCreator : MonoBehaviour
                 }
                 markerLabel++;
                 tiers[i].markers.Add(tempMarker);
+                tiers[i].basePositions.Add(tempPosition);
+                tiers[i].baseRotations.Add(tempRotation);
                 // Runs after the offset. With relative rotation, this multiplies onto the anchor's
                 // rotation.
                 RotateMarker(tempMarker.transform);
@@ -140,8 +150,8 @@ public class MapMarkerCreator : MonoBehaviour
     }
 
     /// <summary>
-    /// The offset and relative rotation are added to the current transform, so each refresh shifts
-    /// and rotates again, e.g. offset y=1 gives +2 after two refreshes.
+    /// Each marker is put back at its base placement before the offset and rotation are applied, so
+    /// refreshing twice gives the same placement as refreshing once.
     /// </summary>
     void RefreshView()
     {
@@ -150,12 +160,15 @@ public class MapMarkerCreator : MonoBehaviour
             Vector2 tempMultiplier = tiers[i].scaleMultiplier;
             foreach (GameObject g in tiers[i].markers)
             {
+                int m = tiers[i].markers.IndexOf(g);
                 if (tiers[i].isVisible)
                     g.SetActive(true);
                 else
                     g.SetActive(false);
 
                 g.transform.localScale = new Vector3(tiers[i].markerScale.x * tempMultiplier.x, tiers[i].markerScale.y * tempMultiplier.y, 1f);
+                g.transform.position = tiers[i].basePositions[m];
+                g.transform.rotation = tiers[i].baseRotations[m];
                 g.transform.position = new Vector3(g.transform.position.x + tiers[i].offset.x, g.transform.position.y + tiers[i].offset.y, g.transform.position.z + tiers[i].offset.z);
                 RotateMarker(g.transform);
             }

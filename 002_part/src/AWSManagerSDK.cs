@@ -42,7 +42,7 @@ public class AWSManagerSDK : MonoBehaviour
     /// </summary>
     public IEnumerator GetObjectImage(string s3File, string localFile, System.Action<bool, string> callback = null)
     {
-        UnityWebRequest www = UnityWebRequest.Get(s3File);
+        using UnityWebRequest www = UnityWebRequest.Get(s3File);
         www.downloadHandler = new DownloadHandlerBuffer();
 
         yield return www.SendWebRequest();
@@ -90,12 +90,12 @@ public class AWSManagerSDK : MonoBehaviour
     }
 
     /// <summary>
-    /// The callback receives the same arguments on failure and on success, so it cannot tell the
-    /// caller which happened.
+    /// The callback receives worldKey and the local path on success, and worldKey and null on
+    /// failure, when nothing was written.
     /// </summary>
     public IEnumerator GetFeatureImage(string worldKey, string s3File, string localFilePath, System.Action<string, string> callback = null)
     {
-        UnityWebRequest www = UnityWebRequest.Get(s3File);
+        using UnityWebRequest www = UnityWebRequest.Get(s3File);
         www.downloadHandler = new DownloadHandlerBuffer();
 
         Debug.Log(s3File + ": downloading from Amazon S3");
@@ -108,7 +108,7 @@ public class AWSManagerSDK : MonoBehaviour
 
             if (callback != null)
             {
-                callback(worldKey, localFilePath);
+                callback(worldKey, null);
             }
             else
             {
@@ -147,7 +147,7 @@ public class AWSManagerSDK : MonoBehaviour
     /// </summary>
     public IEnumerator GetMapImage(string s3File, string localFile, string worldKey, System.Action<string, string> callback = null)
     {
-        UnityWebRequest www = UnityWebRequest.Get(s3File);
+        using UnityWebRequest www = UnityWebRequest.Get(s3File);
         www.downloadHandler = new DownloadHandlerBuffer();
 
         Debug.Log("Downloading from Amazon S3: " + s3File);
@@ -195,7 +195,7 @@ public class AWSManagerSDK : MonoBehaviour
         // Read file into a byte array
         byte[] imageData = File.ReadAllBytes(localImagePath);
 
-        UnityWebRequest www = UnityWebRequest.Put(url, imageData);
+        using UnityWebRequest www = UnityWebRequest.Put(url, imageData);
 
         Debug.Log(localImagePath + ": uploading to Amazon S3");
 
@@ -224,8 +224,7 @@ public class AWSManagerSDK : MonoBehaviour
     //updated for plugins and custom items
     public IEnumerator UploadFileGeneric(string localObjectPath, string uploadUrl, System.Action<bool, string> callback = null)
     {
-        // A read failure is only logged. The request below is still sent, with objectData left
-        // null.
+        // A read failure is logged and reported as a failed upload; nothing is sent.
         byte[] objectData = null;
         try
         {
@@ -234,9 +233,14 @@ public class AWSManagerSDK : MonoBehaviour
         catch (System.Exception e)
         {
             Debug.LogError("File not found when uploading or other error: " + e?.ToString());
+            if (callback != null)
+            {
+                callback(false, "Error uploading file: " + localObjectPath + " _Error: " + e.Message);
+            }
+            yield break;
         }
 
-        UnityWebRequest www = UnityWebRequest.Put(uploadUrl, objectData);
+        using UnityWebRequest www = UnityWebRequest.Put(uploadUrl, objectData);
 
         Debug.Log(localObjectPath + ": uploading to Amazon S3");
 
@@ -267,7 +271,7 @@ public class AWSManagerSDK : MonoBehaviour
     // Upload from memory byte array
     public IEnumerator UploadFileByBytesGeneric(byte[] objectToUpload, string uploadUrl, System.Action<bool, string> callback = null)
     {
-        UnityWebRequest www = UnityWebRequest.Put(uploadUrl, objectToUpload);
+        using UnityWebRequest www = UnityWebRequest.Put(uploadUrl, objectToUpload);
 
         // Wait while request is being sent...
         yield return www.SendWebRequest();
@@ -317,10 +321,21 @@ public class AWSManagerSDK : MonoBehaviour
     /// </summary>
     public async Task UploadWorldFile(string localFilePath, string url)
     {
-        // Read file into a byte array
-        byte[] fileData = File.ReadAllBytes(localFilePath);
+        // Read file into a byte array. A file that cannot be read counts as a failed upload.
+        byte[] fileData;
+        try
+        {
+            fileData = File.ReadAllBytes(localFilePath);
+        }
+        catch (Exception e)
+        {
+            Debug.Log("Error uploading S3 image file: " + e.Message);
+            batchUploadCounter += 1;
+            CheckIfAllResponsesReceived();
+            return;
+        }
 
-        UnityWebRequest www = UnityWebRequest.Put(url, fileData);
+        using UnityWebRequest www = UnityWebRequest.Put(url, fileData);
 
         www.SendWebRequest();
 
@@ -375,7 +390,7 @@ public class AWSManagerSDK : MonoBehaviour
     /// </summary>
     public void DownloadAndStoreFile(string filePreSignedUrl, string localFilePath)
     {
-        UnityWebRequest www = UnityWebRequest.Get(filePreSignedUrl);
+        using UnityWebRequest www = UnityWebRequest.Get(filePreSignedUrl);
         www.downloadHandler = new DownloadHandlerBuffer();
 
         www.SendWebRequest();

@@ -2,11 +2,11 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// This class adds several required class components to gameObjects in the project. If sandboxItemsToSetUp is null, it will add the classes to the same gameObject this script is attached to.
+/// This class adds several required class components to gameObjects in the project. If sandboxItemsToSetUp is null or empty, it will add the classes to the same gameObject this script is attached to.
 /// </summary>
 public class SandboxItemCreatorUtility : MonoBehaviour
 {
-    [Tooltip("If sandboxItemsToSetUp is null, will make the gameObject this script is attached to into a SandboxItem")]
+    [Tooltip("If sandboxItemsToSetUp is null or empty, will make the gameObject this script is attached to into a SandboxItem")]
     public List<GameObject> sandboxItemsToSetUp;
 
     public enum ColliderType { box, mesh, sphere }
@@ -14,12 +14,11 @@ public class SandboxItemCreatorUtility : MonoBehaviour
     public ColliderType colliderType = ColliderType.box;
 
     /// <summary>
-    /// A null list sets up this object itself and then removes this helper. An empty list sets up
-    /// nothing and keeps the helper.
+    /// A null or empty list sets up this object itself and then removes this helper.
     /// </summary>
     public void SetUpSandboxItem()
     {
-        if (sandboxItemsToSetUp == null)
+        if (sandboxItemsToSetUp == null || sandboxItemsToSetUp.Count == 0)
         {
             AddSandboxItemClass(this.gameObject);
 

@@ -181,7 +181,7 @@ public class MyPluginEditorWindow : EditorWindow
         // bool.ToString gives "True"/"False"; lowercasing sends "true"/"false".
         form.AddField("isClonable", isClonable.ToString().ToLower() ); //turn into a json format
 
-        UnityWebRequest request = UnityWebRequest.Post("https://hub.pluginhost.example/SandBox/generateShareCodePlugin.php", form);
+        using UnityWebRequest request = UnityWebRequest.Post("https://hub.pluginhost.example/SandBox/generateShareCodePlugin.php", form);
         request.downloadHandler = new DownloadHandlerBuffer();
         request.SendWebRequest();
         while (!request.isDone)
@@ -191,7 +191,7 @@ public class MyPluginEditorWindow : EditorWindow
         // Show results as text
         string returnData = request.downloadHandler.text;
         JSONNode jsonResponse = JSON.Parse(returnData);
-        string error = (string)jsonResponse["error"];
+        string error = jsonResponse == null ? request.error : (string)jsonResponse["error"];
         // Success only when the error field equals webErrorIsFalse; any other value is shown in
         // the status line.
         if (error == DatabaseConstants.webErrorIsFalse)//no error found
@@ -219,7 +219,7 @@ public class MyPluginEditorWindow : EditorWindow
         form.AddField("sessionToken", pluginSDKEditorWindow.GetSessionToken());
         form.AddField("service", "sdk");
 
-        UnityWebRequest request = UnityWebRequest.Post("https://hub.pluginhost.example/SandBox/myPlugins.php", form);
+        using UnityWebRequest request = UnityWebRequest.Post("https://hub.pluginhost.example/SandBox/myPlugins.php", form);
         request.downloadHandler = new DownloadHandlerBuffer();
         request.SendWebRequest();
         while (!request.isDone)
@@ -229,17 +229,17 @@ public class MyPluginEditorWindow : EditorWindow
         // Show results as text
         string returnData = request.downloadHandler.text;
         JSONNode jsonResponse = JSON.Parse(returnData);
-        string error = (string)jsonResponse["error"];
+        string error = jsonResponse == null ? request.error : (string)jsonResponse["error"];
         if (error == DatabaseConstants.webErrorIsFalse)//no error found
         {
             status = "Successfully fetched Plugin Data.";
             pluginDataJsons = jsonResponse["data"].AsArray;
 
             SetUpPluginCards();
-            // Find returns null if no entry has this key any more.
+            // Find returns null if no entry has this key any more, and the list is shown instead.
             sharedPluginCard = editorPluginCards.Find(x => x.pluginKey == pluginKey); //get the newly created shareCode card
-            //return to the share menu to finish everything
-            DrawSharedPlugin();
+            //return to the share menu to finish everything; the window draws it on its next pass
+            pluginSDKEditorWindow.SwitchMenuState(sharedPluginCard != null ? PluginSDKEditorWindow.MenuState.sharePlugin : PluginSDKEditorWindow.MenuState.myPlugins);
         }
         else
         {
@@ -350,7 +350,7 @@ public class MyPluginEditorWindow : EditorWindow
         form.AddField("service", "sdk");
         form.AddField("pluginKey", pluginKey);
 
-        UnityWebRequest request = UnityWebRequest.Post("https://hub.pluginhost.example/SandBox/deletePlugin.php", form);
+        using UnityWebRequest request = UnityWebRequest.Post("https://hub.pluginhost.example/SandBox/deletePlugin.php", form);
         request.downloadHandler = new DownloadHandlerBuffer();
         request.SendWebRequest();
         while (!request.isDone)
@@ -360,7 +360,7 @@ public class MyPluginEditorWindow : EditorWindow
         // Show results as text
         string returnData = request.downloadHandler.text;
         JSONNode jsonResponse = JSON.Parse(returnData);
-        string error = (string)jsonResponse["error"];
+        string error = jsonResponse == null ? request.error : (string)jsonResponse["error"];
         if (error == DatabaseConstants.webErrorIsFalse)//no error found
         {
             status = "Successfully deleted plugin on server, deleting local files.";
@@ -372,6 +372,7 @@ public class MyPluginEditorWindow : EditorWindow
         {
             Debug.Log("Error: " + error); //some other error
             status = "Error - " + error;
+            isDeleting = false; //bring the confirmation's buttons back
         }
     }
     #endregion
@@ -385,7 +386,7 @@ public class MyPluginEditorWindow : EditorWindow
         form.AddField("sessionToken", pluginSDKEditorWindow.GetSessionToken());
         form.AddField("service", "sdk");
 
-        UnityWebRequest request = UnityWebRequest.Post("https://hub.pluginhost.example/SandBox/myPlugins.php", form);
+        using UnityWebRequest request = UnityWebRequest.Post("https://hub.pluginhost.example/SandBox/myPlugins.php", form);
         request.downloadHandler = new DownloadHandlerBuffer();
         request.SendWebRequest();
         while (!request.isDone)
@@ -395,7 +396,7 @@ public class MyPluginEditorWindow : EditorWindow
         // Show results as text
         string returnData = request.downloadHandler.text;
         JSONNode jsonResponse = JSON.Parse(returnData);
-        string error = (string)jsonResponse["error"];
+        string error = jsonResponse == null ? request.error : (string)jsonResponse["error"];
         if (error == DatabaseConstants.webErrorIsFalse)//no error found
         {
             status = "Successfully fetched Plugin Data.";

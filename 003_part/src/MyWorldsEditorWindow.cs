@@ -111,7 +111,7 @@ public class MyWorldsEditorWindow : EditorWindow
         form.AddField("sessionToken", worldSDKEditorWindow.GetSessionToken());
         form.AddField("service", "sdk");
 
-        UnityWebRequest request = UnityWebRequest.Post(DatabaseConstants.getMyWorlds, form);
+        using UnityWebRequest request = UnityWebRequest.Post(DatabaseConstants.getMyWorlds, form);
         request.downloadHandler = new DownloadHandlerBuffer();
         request.SendWebRequest();
         // The loop spins until the request finishes, so the editor thread waits here and this
@@ -120,7 +120,7 @@ public class MyWorldsEditorWindow : EditorWindow
 
         string returnData = request.downloadHandler.text;
         JSONNode jsonResponse = JSON.Parse(returnData);
-        string error = jsonResponse["error"];
+        string error = jsonResponse == null ? request.error : (string)jsonResponse["error"];
 
         // Only the exact "no error" marker counts as success. Any other value, including a missing
         // field, is shown as an error.
@@ -154,14 +154,14 @@ public class MyWorldsEditorWindow : EditorWindow
         form.AddField("sessionToken", worldSDKEditorWindow.GetSessionToken());
         form.AddField("service", "sdk");
 
-        UnityWebRequest request = UnityWebRequest.Post(DatabaseConstants.getMyWorlds, form);
+        using UnityWebRequest request = UnityWebRequest.Post(DatabaseConstants.getMyWorlds, form);
         request.downloadHandler = new DownloadHandlerBuffer();
         request.SendWebRequest();
         while (!request.isDone) { }
 
         string returnData = request.downloadHandler.text;
         JSONNode jsonResponse = JSON.Parse(returnData);
-        string error = jsonResponse["error"];
+        string error = jsonResponse == null ? request.error : (string)jsonResponse["error"];
 
         if (error == DatabaseConstants.webErrorIsFalse)
         {
@@ -170,9 +170,10 @@ public class MyWorldsEditorWindow : EditorWindow
             SetUpWorldCards();
 
             // The card list was just rebuilt, so the shared card is looked up again by key to pick
-            // up the newly generated codes. Find returns null when no card has this key.
+            // up the newly generated codes. Find returns null when no card has this key, and the
+            // list is shown instead. The window draws the menu on its next pass.
             sharedWorldCard = editorWorldCards.Find(x => x.worldKey == worldKey);
-            DrawSharedWorld();
+            worldSDKEditorWindow.SwitchMenuState(sharedWorldCard != null ? WorldSDKEditorWindow.MenuState.shareWorld : WorldSDKEditorWindow.MenuState.myWorlds);
         }
         else
         {
@@ -321,14 +322,14 @@ public class MyWorldsEditorWindow : EditorWindow
         // "false".
         form.AddField("isClonable", isClonable.ToString().ToLower());
 
-        UnityWebRequest request = UnityWebRequest.Post(DatabaseConstants.generateShareCode, form);
+        using UnityWebRequest request = UnityWebRequest.Post(DatabaseConstants.generateShareCode, form);
         request.downloadHandler = new DownloadHandlerBuffer();
         request.SendWebRequest();
         while (!request.isDone) { }
 
         string returnData = request.downloadHandler.text;
         JSONNode jsonResponse = JSON.Parse(returnData);
-        string error = jsonResponse["error"];
+        string error = jsonResponse == null ? request.error : (string)jsonResponse["error"];
 
         if (error == DatabaseConstants.webErrorIsFalse)
         {
@@ -364,14 +365,14 @@ public class MyWorldsEditorWindow : EditorWindow
         form.AddField("service", "sdk");
         form.AddField("worldKey", worldKey);
 
-        UnityWebRequest request = UnityWebRequest.Post(DatabaseConstants.deleteWorld, form);
+        using UnityWebRequest request = UnityWebRequest.Post(DatabaseConstants.deleteWorld, form);
         request.downloadHandler = new DownloadHandlerBuffer();
         request.SendWebRequest();
         while (!request.isDone) { }
 
         string returnData = request.downloadHandler.text;
         JSONNode jsonResponse = JSON.Parse(returnData);
-        string error = jsonResponse["error"];
+        string error = jsonResponse == null ? request.error : (string)jsonResponse["error"];
 
         if (error == DatabaseConstants.webErrorIsFalse)
         {
@@ -385,6 +386,8 @@ public class MyWorldsEditorWindow : EditorWindow
         {
             Debug.Log("Error: " + error);
             status = "Error - " + error;
+            // Brings the confirmation's buttons back so the user can retry or cancel.
+            isDeleting = false;
         }
     }
     #endregion
@@ -401,10 +404,11 @@ public class MyWorldsEditorWindow : EditorWindow
     private void DeleteLocalWorldFiles(string worldKey)
     {
         // This is a relative path, so it resolves against the editor's working directory, e.g. key
-        // "abc" gives "worlds/abc_Data". Recursive delete removes all contents, and
-        // Directory.Delete throws if the folder does not exist.
+        // "abc" gives "worlds/abc_Data". Recursive delete removes all contents; a world with no
+        // local folder has nothing to remove.
         string filePath = "worlds/" + worldKey + "_Data";
-        System.IO.Directory.Delete(filePath, true);
+        if (System.IO.Directory.Exists(filePath))
+            System.IO.Directory.Delete(filePath, true);
     }
     #endregion
 

@@ -155,9 +155,9 @@ public static class RendererManagerSDK
         string paTha = "Assets/UniversalRenderPipelineAssetAgora.asset";
         string paThb = "Assets/UniversalRenderer.asset";
         
-        // Resolved by name through reflection because this file does not reference URP types at
-        // compile time; if the lookup returns null the load is untyped.
-        var assetType = Type.GetType("UniversalRenderPipelineAsset");
+        // Resolved by assembly-qualified name through reflection because this file does not
+        // reference URP types at compile time; if the lookup returns null the load is untyped.
+        var assetType = Type.GetType("UnityEngine.Rendering.Universal.UniversalRenderPipelineAsset, Unity.RenderPipelines.Universal.Runtime");
         var assetType2 = typeof(RenderPipelineAsset);
         var pipeAsset = AssetDatabase.LoadAssetAtPath(paTha, assetType);
         
@@ -178,7 +178,7 @@ public static class RendererManagerSDK
         
         // Create UniversalRenderer after creating the URP Asset
         
-        var rendererType = Type.GetType("Unity.RenderPipelines.Universal.Runtime.UniversalRendererData");
+        var rendererType = Type.GetType("UnityEngine.Rendering.Universal.UniversalRendererData, Unity.RenderPipelines.Universal.Runtime");
         var pipeAsset2 = AssetDatabase.LoadAssetAtPath(paThb, rendererType);
         
         if (pipeAsset2 == null)

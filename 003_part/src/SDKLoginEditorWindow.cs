@@ -52,7 +52,7 @@ public abstract class SDKLoginEditorWindow : EditorWindow
         form.AddField("password", password);
         form.AddField("service", "sdk");
 
-        UnityWebRequest request = UnityWebRequest.Post(DatabaseConstants.login, form);
+        using UnityWebRequest request = UnityWebRequest.Post(DatabaseConstants.login, form);
         request.downloadHandler = new DownloadHandlerBuffer();
         request.SendWebRequest();
         while (!request.isDone) { }

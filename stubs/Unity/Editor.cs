@@ -271,6 +271,9 @@ namespace UnityEditor
             return string.Join("\n", IMGUI.lines);
         }
 
+        /// <summary>What the last GUI pass (Draw or Click) drew.</summary>
+        public static string LastPass => string.Join("\n", IMGUI.lines);
+
         /// <summary>Clicks the nth button labelled so during one GUI pass; false if none was drawn.</summary>
         public static bool Click(ScriptableObject view, string label, int nth = 0)
         {
