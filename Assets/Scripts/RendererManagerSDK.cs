@@ -152,14 +152,14 @@ public static class RendererManagerSDK
 
     public static void CreateURPAsset()
     {    
-        string paTha = "Assets/UniversalRenderPipelineAssetAgora.asset";
-        string paThb = "Assets/UniversalRenderer.asset";
+        string pipelineAssetPath = "Assets/UniversalRenderPipelineAssetAgora.asset";
+        string rendererDataPath = "Assets/UniversalRenderer.asset";
         
         // Resolved by assembly-qualified name through reflection because this file does not
         // reference URP types at compile time; if the lookup returns null the load is untyped.
         var assetType = Type.GetType("UnityEngine.Rendering.Universal.UniversalRenderPipelineAsset, Unity.RenderPipelines.Universal.Runtime");
-        var assetType2 = typeof(RenderPipelineAsset);
-        var pipeAsset = AssetDatabase.LoadAssetAtPath(paTha, assetType);
+        var pipelineAssetType = typeof(RenderPipelineAsset);
+        var pipeAsset = AssetDatabase.LoadAssetAtPath(pipelineAssetPath, assetType);
         
         // Reuses an existing asset at this path, so running setup again does not create a
         // duplicate.
@@ -167,24 +167,24 @@ public static class RendererManagerSDK
         {
             Debug.Log("creating URP pipeline asset");
             pipeAsset = ScriptableObject.CreateInstance("UniversalRenderPipelineAsset");
-            AssetDatabase.CreateAsset(pipeAsset, paTha);
+            AssetDatabase.CreateAsset(pipeAsset, pipelineAssetPath);
             AssetDatabase.SaveAssets();
             AssetDatabase.Refresh();
         }
 
         // Switches reflection to the concrete pipeline type of the new or existing asset so
         // GetMethod can find LoadBuiltinRendererData on it.
-        assetType2 = pipeAsset.GetType();
+        pipelineAssetType = pipeAsset.GetType();
         
         // Create UniversalRenderer after creating the URP Asset
         
         var rendererType = Type.GetType("UnityEngine.Rendering.Universal.UniversalRendererData, Unity.RenderPipelines.Universal.Runtime");
-        var pipeAsset2 = AssetDatabase.LoadAssetAtPath(paThb, rendererType);
+        var rendererData = AssetDatabase.LoadAssetAtPath(rendererDataPath, rendererType);
         
-        if (pipeAsset2 == null)
+        if (rendererData == null)
         {
             // Load Hidden Universal Renderer
-            MethodInfo theMethod = assetType2.GetMethod("LoadBuiltinRendererData");
+            MethodInfo theMethod = pipelineAssetType.GetMethod("LoadBuiltinRendererData");
             // One null argument is passed to the method being invoked.
             object[] parametersArray = new object[1];
             theMethod.Invoke(pipeAsset, parametersArray);
