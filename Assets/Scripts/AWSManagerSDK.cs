@@ -63,10 +63,8 @@ public class AWSManagerSDK : MonoBehaviour
         }
         else
         {
-            byte[] response = www.downloadHandler.data;
+            byte[] data = www.downloadHandler.data;
             Debug.Log("Successful download of image:" + localFile);
-
-            var data = response;
 
             if (data != null)
             {
@@ -117,10 +115,8 @@ public class AWSManagerSDK : MonoBehaviour
         }
         else
         {
-            byte[] response = www.downloadHandler.data;
+            byte[] data = www.downloadHandler.data;
             Debug.Log("Successful download of image:" + localFilePath);
-
-            var data = response;
             if (data != null)
             {
                 File.WriteAllBytes(localFilePath, data);
@@ -166,10 +162,8 @@ public class AWSManagerSDK : MonoBehaviour
             yield break;
         }
 
-        byte[] response = www.downloadHandler.data;
+        byte[] data = www.downloadHandler.data;
         Debug.Log("Successful download of image:" + localFile);
-
-        var data = response;
         if (data != null)
         {
             File.WriteAllBytes(localFile, data);
@@ -344,11 +338,10 @@ public class AWSManagerSDK : MonoBehaviour
             float prg = www.uploadProgress;
             uploadDownloadProgressFill = www.uploadProgress;
 
-            // uploadProgress runs from 0 to 1, so dividing by 1.0f leaves it unchanged.
             UnityEditor.EditorUtility.DisplayProgressBar(
                 "Uploading Files...",
                 "",
-                (prg / 1.0f));
+                prg);
         }
 
         uploadDownloadProgressFill = 0;

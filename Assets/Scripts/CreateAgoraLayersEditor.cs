@@ -12,7 +12,5 @@ using UnityEditor;
     /// </summary>
     public override void OnInspectorGUI() {
         DrawDefaultInspector();
-        CreateAgoraLayers createAgoraLayers = (CreateAgoraLayers)target;
-
     }
 }

@@ -54,21 +54,17 @@ public class CustomEventManager : MonoBehaviour
     }
 
     void CacheCustomImageObjects(){
-        int index = 0;
         foreach (var image in eventData.customImageObjects)
         {
             cachedCustomImageObjects.Add(image);
-            index++;
         }
     }
 
     void CacheBoothDataObjects(){
-        int index = 0;
         foreach (var booth in eventData.customBooths)
         {
             cachedBoothDataObjects.Add(booth);
             RegisterBoothData(booth.title, booth);
-            index++;
         }
         // The reverse map is built from booths, so a booth whose title was rejected as a duplicate
         // is in neither dictionary.
