@@ -149,13 +149,12 @@ public class CustomArtSetter : MonoBehaviour
         }
         else
         {
-            Texture t = ((DownloadHandlerTexture)www.downloadHandler).texture;
+            Texture2D tex = ((DownloadHandlerTexture)www.downloadHandler).texture;
             // The test runs on the whole path, so ".gif" anywhere in it takes this branch. GIFs
             // skip the 2048 cap in TextureImport.
             if (path.Contains(".gif"))
             {
                 Debug.Log("This is gif" + path);
-                var tex = (Texture2D)t;
 
                 SetCustomImageGif(tex, art,path);
 
@@ -163,7 +162,7 @@ public class CustomArtSetter : MonoBehaviour
             else
             {
                 Debug.Log("This is not gif");
-                Texture2D tex = TextureImport((Texture2D)t);
+                tex = TextureImport(tex);
                 SetCustomImage(tex, art);
             }
 
@@ -236,7 +235,7 @@ public class CustomArtSetter : MonoBehaviour
             // This sets the scale on the art root, not the mesh. The short side is 1 and the long
             // side is capped at 1.78. Examples: 1200x1000 gives (1.2, 1); 3000x1000 gives (1.78,
             // 0.593); a square stays (1, 1).
-            float ratio = (float)tex.width / (float)tex.height;
+            float ratio = (float)tex.width / tex.height;
             ratio = Mathf.Abs(ratio);
             if (ratio > 1)
             {
@@ -279,7 +278,6 @@ public class CustomArtSetter : MonoBehaviour
 
     void SetCustomImageGif(Texture2D tex, GameObject art,string path)
     {
-        MeshRenderer meshRenderer = art.GetComponentInChildren<MeshRenderer>();
         InitialSetupForGifSupport(tex, art, path);
     }
 
@@ -371,17 +369,17 @@ public class CustomArtSetter : MonoBehaviour
     /// </summary>
     Texture2D TextureImport(Texture2D tex)
     {
-        if (tex.width > 2048 || tex.height > 2048)
+        if (tex.width > AppConstants.imageMaxSize || tex.height > AppConstants.imageMaxSize)
         {
-            float ratio = (float)tex.width / (float)tex.height;
+            float ratio = (float)tex.width / tex.height;
 
             if (ratio > 1)
-                tex = Resize(tex, 2048, (int)(2048 / ratio));
+                tex = Resize(tex, AppConstants.imageMaxSize, (int)(AppConstants.imageMaxSize / ratio));
             else
             if (ratio < 1)
-                tex = Resize(tex, (int)(2048 * ratio), 2048);
+                tex = Resize(tex, (int)(AppConstants.imageMaxSize * ratio), AppConstants.imageMaxSize);
             else
-                tex = Resize(tex, 2048, 2048);
+                tex = Resize(tex, AppConstants.imageMaxSize, AppConstants.imageMaxSize);
 
         }
 

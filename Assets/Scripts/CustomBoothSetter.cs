@@ -127,8 +127,7 @@ public class CustomBoothSetter : MonoBehaviour
         }
         else
         {
-            Texture t = ((DownloadHandlerTexture)www.downloadHandler).texture;
-            Texture2D tex = TextureImport((Texture2D)t);
+            Texture2D tex = TextureImport(((DownloadHandlerTexture)www.downloadHandler).texture);
 
             art.SetActive(true);    // enable image only if we can fetch the image
             SetCustomImage(tex, art);
@@ -148,7 +147,7 @@ public class CustomBoothSetter : MonoBehaviour
         // 1000x500 image gives (-2, 1, -1); 500x1000 gives (-1, 2, -1); a square stays (-2, 2,
         // -1).
         Vector3 newScale = new Vector3(-s_width, s_width, -1);
-        float ratio = (float)tex.width / (float)tex.height;
+        float ratio = (float)tex.width / tex.height;
         if (ratio > 1)
             newScale = new Vector3(-s_width, s_width / ratio, -1);
         else if (ratio < 1)
@@ -166,17 +165,17 @@ public class CustomBoothSetter : MonoBehaviour
 
     Texture2D TextureImport(Texture2D tex)
     {
-        if (tex.width > 2048 || tex.height > 2048)
+        if (tex.width > AppConstants.imageMaxSize || tex.height > AppConstants.imageMaxSize)
         {
-            float ratio = (float)tex.width / (float)tex.height;
+            float ratio = (float)tex.width / tex.height;
 
             if (ratio > 1)
-                tex = Resize(tex, 2048, (int)(2048 / ratio));
+                tex = Resize(tex, AppConstants.imageMaxSize, (int)(AppConstants.imageMaxSize / ratio));
             else
             if (ratio < 1)
-                tex = Resize(tex, (int)(2048 * ratio), 2048);
+                tex = Resize(tex, (int)(AppConstants.imageMaxSize * ratio), AppConstants.imageMaxSize);
             else
-                tex = Resize(tex, 2048, 2048);
+                tex = Resize(tex, AppConstants.imageMaxSize, AppConstants.imageMaxSize);
 
         }
 
